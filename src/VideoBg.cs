@@ -44,14 +44,14 @@ namespace DragonWorld
         {
             while(run)
             {
-                int w2 = want;
-                if (w2==frontIdx) { Thread.Sleep(4); continue; }
+                int idx = want;
+                if (idx==frontIdx) { Thread.Sleep(4); continue; }
                 Bitmap nb=null;
                 // A failed read marks the frame as shown, so it isn't retried until another frame
                 // is requested.
                 try
                 {
-                    using(var fs=new FileStream(files[w2],FileMode.Open,FileAccess.Read,FileShare.Read))
+                    using(var fs=new FileStream(files[idx],FileMode.Open,FileAccess.Read,FileShare.Read))
                     using(var src=new Bitmap(fs))
                     {
                         // riusa o crea back dello stesso formato
@@ -68,13 +68,13 @@ namespace DragonWorld
                         }
                     }
                 }
-                catch { Thread.Sleep(20); frontIdx=w2; continue; }
+                catch { Thread.Sleep(20); frontIdx=idx; continue; }
 
                 lock(lk)
                 {
                     // The old front becomes the next load target; Draw reads only front, under
                     // this lock.
-                    back=front; front=nb; frontIdx=w2;
+                    back=front; front=nb; frontIdx=idx;
                 }
             }
         }
